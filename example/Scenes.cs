@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Example
+{
+    // The scenes and shared prefabs the host can build; each scene's builder adds its line here.
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            Prefabs.Register();
+            CarGame.Register();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Collections;
+
+/// <summary>
+/// Level 1's foot bandage popup: the cuvette popup's painter, patterns and stickers, reporting to
+/// Level 1's view instead of Level 2's.
+/// </summary>
+public class BandagePopupController : CuvettePopupController
+{
+    // The cuvette popup's Start waits on Level 2's view, so the base steps are run here.
+    protected override IEnumerator Start()
+    {
+        checkViewLoaded = Level1.LevelPageManager.Instance.gameViewController;
+        while (!checkViewLoaded.preloaded)
+            yield return null;
+        OnStart();
+        if (UnlockManager.instance.GetUnlockAllContent())
+            OnUnlockContents();
+        OnShow();
+    }
+
+    protected override void OnClose()
+    {
+        GamePageManager.gamePageInstance.ResetSoundRandCount();
+        Level1.LevelPageManager.Instance.gameViewController.RefreshBandageDisplay(this);
+    }
+}
