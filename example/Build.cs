@@ -44,6 +44,29 @@ namespace Example
             return b;
         }
 
+        // A button whose click calls `call` with `arg` (default: the button's own object), as an inspector
+        // call with an object argument; both sit on a component of the button, so a prefab copy calls its copies.
+        public static Button Button<T>(string name, GameObject parent, float x, float y, UnityAction<T> call, T arg = null) where T : Object
+        {
+            var b = Ui<Button>(name, parent, x, y);
+            var a = b.gameObject.AddComponent<ArgCall<T>>();
+            a.call.AddListener(call);
+            a.arg = arg ?? b.gameObject as T;
+            b.onClick.AddListener(a.Invoke);
+            return b;
+        }
+
+        public class ArgCall<T> : MonoBehaviour where T : Object
+        {
+            public UnityEvent<T> call = new UnityEvent<T>();
+            public T arg;
+
+            public void Invoke()
+            {
+                call.Invoke(arg);
+            }
+        }
+
         // A sprite showing the blank placeholder named `sprite` (default: the object's name).
         public static SpriteRenderer Sprite(string name, GameObject parent = null, float x = 0, float y = 0, string sprite = null)
         {
@@ -58,6 +81,36 @@ namespace Example
             c.size = new Vector2(w, h);
             c.isTrigger = trigger;
             return c;
+        }
+
+        // A drag tool (moved under dragParent while away, if given) that reports hovering over its targets.
+        public static CollisionTriggerTool Drag(GameObject go, GameObject dragParent, params Collider2D[] targets)
+        {
+            var tool = go.AddComponent<CollisionTriggerTool>();
+            tool.drager = go.AddComponent<UGUIDrag>();
+            tool.drager.dragParent = dragParent != null ? dragParent.transform : null;
+            tool.targetColliders = targets;
+            return tool;
+        }
+
+        // The story subtitle box: a Text that shows the line, the speaker's head; a tap skips the line.
+        public static SubtitleBox Subtitle(GameObject canvas)
+        {
+            var box = Text("Subtitle", canvas, 0, -4).gameObject.AddComponent<SubtitleBox>();
+            box.text = box.GetComponent<Text>();
+            box.headIcon = Ui("Head", box.gameObject, 5, 0);
+            return box;
+        }
+
+        // A story on its own object, with the subtitle box and the speakers' heads (Head1, Head2...).
+        public static T Story<T>(string name, GameObject parent, SubtitleBox box, int heads = 2) where T : LevelStoryBase
+        {
+            var story = Obj<T>(name, parent);
+            story.bottomText = box;
+            story.headIcons = new Sprite[heads];
+            for (int i = 0; i < heads; i++)
+                story.headIcons[i] = Resources.Load<Sprite>("Head" + (i + 1));
+            return story;
         }
 
         public static GameObject Canvas()

@@ -227,7 +227,7 @@ namespace Example
             {
                 string what = c switch
                 {
-                    SpriteRenderer r => (r.sprite != null ? r.sprite.name : "none") + " " + r.color,
+                    SpriteRenderer r => (r.sprite != null ? r.sprite.name : "none") + " " + r.color + (r.material != null ? " material " + r.material : ""),
                     Image i => (i.sprite != null ? i.sprite.name : "none") + " " + i.color,
                     Text x => "\"" + x.text + "\"",
                     Toggle g => g.isOn ? "on" : "off",
@@ -235,7 +235,13 @@ namespace Example
                     DisplaySpriteFrames f => "display " + f.displayIndex,
                     DisplayGameObjects d => "display " + d.displayIndex,
                     Animator m => "state " + m.CurrentState,
+                    ParticleSystem p => p.isPlaying ? "playing" : "stopped",
+                    AudioSource a => a.clip?.name + (a.isPlaying ? " playing" : " stopped"),
+                    // what its material shows: its own texture or one copied onto it
+                    RenderTexturePainter w when ((w.canvasMat?.mainTexture as RenderTexture) ?? w.renderTexture).pixels.Where(c => c.a > 0).ToList() is var px
+                        => "painted " + px.Count + " px in " + px.Distinct().Count() + " colours",
                     Spine.Unity.SkeletonAnimation k => "animation " + k.state.GetCurrent(0)?.Animation.Name,
+                    Behaviour b when !b.enabled => "disabled",
                     _ => null
                 };
                 if (what != null)

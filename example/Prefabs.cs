@@ -12,8 +12,18 @@ namespace Example
             Host.RegisterPrefab("RestartPopup", () => Confirm<ConfirmPopUpController>("RestartPopup", true));
             Host.RegisterPrefab("AlertPopup", () => Confirm<ConfirmPopUpController>("AlertPopup", true));
             Host.RegisterPrefab("CongratulationPopup", () => Confirm<CongratulationPopUpController>("CongratulationPopup", false));
+            Host.RegisterPrefab("PresentPopup", Present);
             Host.RegisterPrefab("StarAnimImage", () => Sprite("StarAnimImage").gameObject);
             Host.RegisterPrefab("MagicParticle", () => Obj<ParticleSystem>("MagicParticle").gameObject);
+        }
+
+        // The present offered after a level, with a button that closes it.
+        static GameObject Present()
+        {
+            var popup = Ui<PresentPopupController>("PresentPopup");
+            popup.present = Ui("Present", popup.gameObject);
+            Button("Close", popup.gameObject, 3, 3, popup.Close);
+            return popup.gameObject;
         }
 
         // A question with Yes and No buttons, or a message with one OK button.

@@ -9,6 +9,13 @@ namespace Example
         {
             Prefabs.Register();
             CarGame.Register();
+            Level1Scene.Register();
+            Level2Scene.Register();
+            Level3Scene.Register();
+            Level4Scene.Register();
+            Level5Scene.Register();
+            FinishPage.Register();
+            Extras.Register();
         }
     }
 }

@@ -212,7 +212,12 @@ public class CuvettePopupController : BasePopUp {
 
     void Update()
     {
-
+        // As in the wound paste popup: the pen draws while the first bar (lids and pens) is shown;
+        // off the canvas the painter ends the stroke.
+        if (secondContent.childCount > 0 && secondContent.GetChild(0) == lidIcons && Input.GetMouseButton(0))
+            bandagePaint.Drawing(Input.mousePosition);
+        else
+            bandagePaint.EndDraw();
     }
 
     public void ChangeLid(GameObject go)

@@ -26,6 +26,16 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         onTouchDown.Invoke();
     }
 
+    // Disabled while held (the pointer up no longer reaches it): the press ends without onTouchUp.
+    void OnDisable()
+    {
+        if (pressed)
+        {
+            pressed = false;
+            transform.localScale = scale;
+        }
+    }
+
     public void OnPointerUp(PointerEventData eventData)
     {
         if (!pressed)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Runtime.CompilerServices;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -36,6 +38,23 @@ namespace Tests
         {
             var line = Lines.Find(l => l.Contains(text));
             return line == null ? -1 : float.Parse(line.Substring(1, line.IndexOf(']') - 1), CultureInfo.InvariantCulture);
+        }
+
+        // Asserts that lines containing each part come one after another, in this order.
+        public void InOrder(params string[] parts)
+        {
+            int at = -1;
+            foreach (var part in parts)
+            {
+                at = Lines.FindIndex(at + 1, l => l.Contains(part));
+                Assert.True(at >= 0, "not next in order: " + part + "\n" + Output);
+            }
+        }
+
+        // The typed input of example/play/<name>.txt, found from the calling test's source folder.
+        public static string PlayFile(string name, [CallerFilePath] string caller = "")
+        {
+            return File.ReadAllText(Path.Combine(Path.GetDirectoryName(caller), "..", "example", "play", name + ".txt"));
         }
 
         public void Dispose()

@@ -131,6 +131,8 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0; }
+        // Its float values, as `show` prints them.
+        public override string ToString() { return string.Join(" ", floats.Select(kv => kv.Key + " " + kv.Value.ToString(System.Globalization.CultureInfo.InvariantCulture))); }
         internal override Object CloneAsset() { return new Material(this); }
     }
 
