@@ -75,6 +75,14 @@ namespace Example
             var bandAid = Tool(view, bar, 5, view.OnTool5Hover, cut);
             Ui<Armature>("Needle", bandAid);
             Tip(bandAid, 0, -0.5f);
+            // Tools 6 and 7 are sold locked: tool 6 with the full version, tool 7 with all content.
+            foreach (var shop in new[] { IapPopUp.IapShopType.Full_Level, IapPopUp.IapShopType.All_Content })
+            {
+                var sold = Ui<BaseTool>("Tool" + (6 + (int)shop), bar, 0, -6 - 2 * (int)shop);
+                sold.iapShopType = shop;
+                sold.isLocked = true;
+                Ui("Lock", sold.gameObject);
+            }
 
             var second = Ui("SecondBar", Obj("Left_Anchor", canvas), -120, 0).gameObject;
             Ui("Content", Ui("Viewport", Ui("ScrollBar", second).gameObject).gameObject);
@@ -115,8 +123,15 @@ namespace Example
             tool.GetComponent<UGUIDrag>().triggerPos = Obj("Tip", tool, x, y).transform;
         }
 
-        // A second-bar group of two toggles (child 1 of each is the chosen icon); a choice calls
-        // `choose` and shows the OK button, which calls `confirm`.
+        // A sold icon, locked until paid: a ToolIconButton with its "Lock" badge.
+        static void Lock(GameObject icon)
+        {
+            icon.AddComponent<ToolIconButton>().isLocked = true;
+            Ui("Lock", icon);
+        }
+
+        // A second-bar group of two toggles (child 1 of each is the chosen icon, the first is sold
+        // locked); a choice calls `choose` and shows the OK button, which calls `confirm`.
         static RectTransform Icons(GameObject canvas, GameObject second, string name, Action<GameObject> choose, UnityAction confirm)
         {
             var ok = Button(name + "OK", second, 0, -4, confirm).gameObject;
@@ -128,6 +143,8 @@ namespace Example
                 toggle.group = group;
                 Ui("Bg", toggle.gameObject);
                 Ui("Icon", toggle.gameObject).sprite = Resources.Load<Sprite>(name + i);
+                if (i == 1)
+                    Lock(toggle.gameObject);
                 toggle.onValueChanged.AddListener(on => { if (on) choose(toggle.gameObject); });
                 toggle.onValueChanged.AddListener(ok.SetActive);
             }
@@ -157,14 +174,17 @@ namespace Example
             return root;
         }
 
-        // Icons NameBtn_1, NameBtn_2 (each with an "Icon" Name1, Name2), called in by NamesBtn; `shows`
-        // gets the displays Name1, Name2.
+        // Icons NameBtn_1, NameBtn_2 (each with an "Icon" Name1, Name2; NameBtn_2 sold locked but the
+        // pattern's), called in by NamesBtn; `shows` gets the displays Name1, Name2.
         static RectTransform Group(CuvettePopupController popup, GameObject shows, string name, UnityAction<GameObject> choose)
         {
             var group = Ui(name + "Icons", popup.gameObject, 0, -3).rectTransform;
             for (int i = 1; i <= 2; i++)
             {
-                Ui("Icon", Button(name + "Btn_" + i, group.gameObject, 2 * i - 3, 0, choose).gameObject).sprite = Resources.Load<Sprite>(name + i);
+                var icon = Button(name + "Btn_" + i, group.gameObject, 2 * i - 3, 0, choose).gameObject;
+                Ui("Icon", icon).sprite = Resources.Load<Sprite>(name + i);
+                if (i == 2 && name != "Pattern")
+                    Lock(icon);
                 if (shows != null)
                     Sprite(name + i, shows);
             }
