@@ -81,7 +81,9 @@ namespace Example
             toArm.onHover.AddListener(view.OnCottonHoverArm);
             view.tool3Testtube = Ui("TestTube", canvas, 3, -2).rectTransform;
             view.tool3Testtube.gameObject.SetActive(false);
-            Drag(view.tool3Testtube.gameObject, canvas, Box(transfusion.gameObject)).onHover.AddListener(view.OnTesttubeHover);
+            var testtube = Drag(view.tool3Testtube.gameObject, canvas, Box(transfusion.gameObject));
+            testtube.onHover.AddListener(t => ui.HideHandTip());
+            testtube.onHover.AddListener(view.OnTesttubeHover);
 
             // The first bar: child 0 is its background, then the five tools.
             var bar = Ui("FirstBar", canvas, -90, 0).gameObject;
@@ -98,6 +100,8 @@ namespace Example
             tools[0].onHover.AddListener(view.OnTool1Hover);
             tools[1].onClick.AddListener(view.OnTool2Click);
             tools[2].onHover.AddListener(view.OnTool3Hover);
+            // The hand tips that the view shows end when their tool reaches its target.
+            tools[3].onHover.AddListener(t => ui.HideHandTip());
             tools[3].onHover.AddListener(view.OnTool4Hover);
             tools[3].onClick.AddListener(t => view.OnTool4Click());
             tools[3].gameObject.AddComponent<DisplaySpriteFrames>().frames = new[] { Resources.Load<Sprite>("Tool4"), Resources.Load<Sprite>("Tool4_plaster") };

@@ -61,12 +61,15 @@ namespace Example
 
             var second = Ui("SecondBar", Obj("Left_Anchor", canvas), -120, 0);
             Ui("Content", Ui("Viewport", Ui("ScrollBar", second.gameObject).gameObject).gameObject);
-            Button("CloseBtn", second.gameObject, 0, 4, ui.HideSecondBar);
+            // HideSecondBar hides the close button; choosing an icon brings it back.
+            var close = Button("CloseBtn", second.gameObject, 0, 4, ui.HideSecondBar).gameObject;
             ui.SecondIcons = new RectTransform[2];
             for (int i = 0; i < 2; i++)
             {
                 var icons = Ui<ToggleGroup>("Icons" + i, canvas);
-                Ui<Toggle>("Icon" + i, icons.gameObject).group = icons;
+                var icon = Ui<Toggle>("Icon" + i, icons.gameObject);
+                icon.group = icons;
+                icon.onValueChanged.AddListener(on => close.SetActive(true));
                 ui.SecondIcons[i] = (RectTransform)icons.transform;
             }
 

@@ -95,9 +95,13 @@ namespace Example
             var towel = Drag(view.toolTowel.gameObject, canvas, Box(wipe, 2, 1, true));
             towel.repeatHover = true;
             towel.loopSound = "Sounds/LV5/wipe";
+            // The hand tips that the view shows end when their tool reaches its target.
+            towel.onHover.AddListener(t => ui.HideHandTip());
             towel.onHover.AddListener(view.OnTowelHover);
             view.toolSkirt = Ui("Skirt", bar, 0, -1.5f).rectTransform;
-            Drag(view.toolSkirt.gameObject, canvas, Box(dress.gameObject, 1, 1, true)).onHover.AddListener(view.OnTool4Hover);
+            var skirt = Drag(view.toolSkirt.gameObject, canvas, Box(dress.gameObject, 1, 1, true));
+            skirt.onHover.AddListener(t => ui.HideHandTip());
+            skirt.onHover.AddListener(view.OnTool4Hover);
             view.toolTowel.gameObject.SetActive(false);
             view.toolSkirt.gameObject.SetActive(false);
 

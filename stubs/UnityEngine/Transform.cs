@@ -81,7 +81,9 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) { position += translation; }
 
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+        // Walks the children by index as Unity's does, so a child moved away during the walk
+        // makes the next one be skipped.
+        public IEnumerator GetEnumerator() { for (int i = 0; i < childCount; i++) yield return GetChild(i); }
 
         internal virtual void CopyFrom(Transform s)
         {
