@@ -118,6 +118,27 @@ namespace Example
             return Place(new GameObject("Canvas", typeof(RectTransform)), null, 0, 0);
         }
 
+        // What every level's page manager and UI controller look up: the three particles, the Canvas
+        // with the top buttons and the hand tip (hidden).
+        public static GameObject LevelCanvas()
+        {
+            foreach (var name in new[] { "leveldone", "tooldone_fullscreen", "tool_small" })
+                Obj<ParticleSystem>(name);
+            var canvas = Canvas();
+            foreach (var name in new[] { "HomeBtn", "StoreBtn", "MoreBtnInGame" })
+                Ui(name, canvas, 0, 60);
+            Ui("HandUITip", canvas).gameObject.SetActive(false);
+            return canvas;
+        }
+
+        // The UI controller's second bar, "Left_Anchor/SecondBar" with "ScrollBar/Viewport/Content".
+        public static GameObject SecondBar(GameObject canvas)
+        {
+            var second = Ui("SecondBar", Obj("Left_Anchor", canvas), -120, 0).gameObject;
+            Ui("Content", Ui("Viewport", Ui("ScrollBar", second).gameObject).gameObject);
+            return second;
+        }
+
         static GameObject Place(GameObject go, GameObject parent, float x, float y)
         {
             if (parent != null)

@@ -22,13 +22,8 @@ namespace Example
 
         static void Scene()
         {
-            foreach (var name in new[] { "leveldone", "tooldone_fullscreen", "tool_small" })
-                Obj<ParticleSystem>(name);
-            var canvas = Canvas();
+            var canvas = LevelCanvas();
             var ui = canvas.AddComponent<GameUIController>();
-            foreach (var name in new[] { "HomeBtn", "StoreBtn", "MoreBtnInGame" })
-                Ui(name, canvas, 0, 60);
-            Ui("HandUITip", canvas).gameObject.SetActive(false);
 
             var view = Obj<GameViewController>("GameView");
             var root = view.gameObject;
@@ -84,8 +79,7 @@ namespace Example
                 Ui("Lock", sold.gameObject);
             }
 
-            var second = Ui("SecondBar", Obj("Left_Anchor", canvas), -120, 0).gameObject;
-            Ui("Content", Ui("Viewport", Ui("ScrollBar", second).gameObject).gameObject);
+            var second = SecondBar(canvas);
             Button("CloseBtn", second, 0, 4, ui.HideSecondBar).gameObject.SetActive(false);
             ui.SecondIcons = new[]
             {

@@ -22,16 +22,10 @@ namespace Example
 
         static void Scene()
         {
-            foreach (var name in new[] { "leveldone", "tooldone_fullscreen", "tool_small" })
-                Obj<ParticleSystem>(name);
-            var canvas = Canvas();
+            var canvas = LevelCanvas();
             var ui = canvas.AddComponent<GameUIController>();
             ui.SecondIcons = new RectTransform[0];
-            foreach (var name in new[] { "HomeBtn", "StoreBtn", "MoreBtnInGame" })
-                Ui(name, canvas, 0, 60);
-            Ui("HandUITip", canvas).gameObject.SetActive(false);
-            var second = Ui("SecondBar", Obj("Left_Anchor", canvas), -120, 0);
-            Ui("Content", Ui("Viewport", Ui("ScrollBar", second.gameObject).gameObject).gameObject);
+            SecondBar(canvas);
             var progress = Obj<ProgressIndicator>("Progress", canvas, 0, 5);
             progress.bar = Ui("Bar", progress.gameObject);
             progress.bar.gameObject.SetActive(false);

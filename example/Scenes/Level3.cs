@@ -20,17 +20,10 @@ namespace Example
 
         static void Scene()
         {
-            foreach (var name in new[] { "leveldone", "tooldone_fullscreen", "tool_small" })
-                Obj<ParticleSystem>(name);
-            var canvas = Canvas();
+            var canvas = LevelCanvas();
             var ui = canvas.AddComponent<GameUIController>();
             ui.SecondIcons = new RectTransform[0];
-            foreach (var name in new[] { "HomeBtn", "StoreBtn", "MoreBtnInGame" })
-                Ui(name, canvas, 0, 60);
-            var second = Ui("SecondBar", Obj("Left_Anchor", canvas)).gameObject;
-            Ui("Content", Ui("Viewport", Ui("ScrollBar", second).gameObject).gameObject);
-            Ui("CloseBtn", second);
-            Ui("HandUITip", canvas).gameObject.SetActive(false);
+            Ui("CloseBtn", SecondBar(canvas));
             ui.handClickTip = Ui("HandClickTip", canvas).rectTransform;
             ui.handClickTip.gameObject.SetActive(false);
             var box = Subtitle(canvas);

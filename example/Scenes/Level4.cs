@@ -17,14 +17,9 @@ namespace Example
 
         static void Scene()
         {
-            foreach (var name in new[] { "leveldone", "tooldone_fullscreen", "tool_small" })
-                Obj<ParticleSystem>(name);
-            var canvas = Canvas();
+            var canvas = LevelCanvas();
             var ui = canvas.AddComponent<GameUIController>();
-            foreach (var name in new[] { "HomeBtn", "StoreBtn", "MoreBtnInGame" })
-                Ui(name, canvas, 0, 60);
             Ui("FingerUITip", canvas, 0, -1).gameObject.SetActive(false);
-            Ui("HandUITip", canvas).gameObject.SetActive(false);
 
             var view = Obj<GameViewController>("GameView");
             var root = view.gameObject;
@@ -59,10 +54,9 @@ namespace Example
             view.tools = new[] { tool5 };
             Button("ToolsBtn", bottom.gameObject, 6, 0, ui.ShowFirstBar);
 
-            var second = Ui("SecondBar", Obj("Left_Anchor", canvas), -120, 0);
-            Ui("Content", Ui("Viewport", Ui("ScrollBar", second.gameObject).gameObject).gameObject);
+            var second = SecondBar(canvas);
             // HideSecondBar hides the close button; choosing an icon brings it back.
-            var close = Button("CloseBtn", second.gameObject, 0, 4, ui.HideSecondBar).gameObject;
+            var close = Button("CloseBtn", second, 0, 4, ui.HideSecondBar).gameObject;
             ui.SecondIcons = new RectTransform[2];
             for (int i = 0; i < 2; i++)
             {

@@ -20,13 +20,8 @@ namespace Example
 
         static void Scene()
         {
-            foreach (var name in new[] { "leveldone", "tooldone_fullscreen", "tool_small" })
-                Obj<ParticleSystem>(name);
-            var canvas = Canvas();
+            var canvas = LevelCanvas();
             var ui = canvas.AddComponent<GameUIController>();
-            foreach (var name in new[] { "HomeBtn", "StoreBtn", "MoreBtnInGame" })
-                Ui(name, canvas, 0, 60);
-            Ui("HandUITip", canvas).gameObject.SetActive(false);
             var box = Subtitle(canvas);
             var progress = Obj<ProgressIndicator>("Progress", canvas, 0, 4);
             progress.bar = Ui("Bar", progress.gameObject);
@@ -106,8 +101,7 @@ namespace Example
             view.toolSkirt.gameObject.SetActive(false);
 
             // The second bar holds the sticker icons; its close button is the stickers' confirm.
-            var second = Ui("SecondBar", Obj("Left_Anchor", canvas), -120, 0).gameObject;
-            Ui("Content", Ui("Viewport", Ui("ScrollBar", second).gameObject).gameObject);
+            var second = SecondBar(canvas);
             Button("CloseBtn", second, 0, 4, () =>
             {
                 view.OnStickerConfirmed();
