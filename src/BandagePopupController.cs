@@ -6,16 +6,11 @@ using System.Collections;
 /// </summary>
 public class BandagePopupController : CuvettePopupController
 {
-    // The cuvette popup's Start waits on Level 2's view, so the base steps are run here.
+    // The cuvette popup's Start waits on Level 2's view, so it is passed over for Level 1's.
     protected override IEnumerator Start()
     {
         checkViewLoaded = Level1.LevelPageManager.Instance.gameViewController;
-        while (!checkViewLoaded.preloaded)
-            yield return null;
-        OnStart();
-        if (UnlockManager.instance.GetUnlockAllContent())
-            OnUnlockContents();
-        OnShow();
+        return Open();
     }
 
     protected override void OnClose()

@@ -25,6 +25,12 @@ public class BasePopUp : MonoBehaviour
 
     protected virtual IEnumerator Start()
     {
+        return Open();
+    }
+
+    // Waits until the level's view has preloaded, then starts and shows the popup.
+    protected IEnumerator Open()
+    {
         while (checkViewLoaded != null && !checkViewLoaded.preloaded)
             yield return null;
         OnStart();
