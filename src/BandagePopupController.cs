@@ -1,4 +1,5 @@
 using System.Collections;
+using UnityEngine;
 
 /// <summary>
 /// Level 1's foot bandage popup: the cuvette popup's painter, patterns and stickers, reporting to
@@ -16,6 +17,8 @@ public class BandagePopupController : CuvettePopupController
     protected override void OnClose()
     {
         GamePageManager.gamePageInstance.ResetSoundRandCount();
+        // The pattern display that is shown is the one laid on the bandage.
+        pattern.sprite = patt.displayIndex < 0 ? null : patt.transform.GetChild(patt.displayIndex).GetComponent<SpriteRenderer>().sprite;
         Level1.LevelPageManager.Instance.gameViewController.RefreshBandageDisplay(this);
     }
 }

@@ -16,7 +16,7 @@ namespace Tests
                 "sound Sounds/LV1/towel", "sound Vo/10", "Image IceBag2", "Slot display -1",
                 "sound UI/tweezer", "show Plate: active", "sound UI/tweezer", "sound Vo/11",
                 "sound Vo/13", "popup FootBandagePopup opened", "popup FootBandagePopup closed",
-                "show Bandage: active at (1.00, -3.00, 0.00) scale (1.00, 1.00, 1.00) | RenderTexturePainter painted 93 px", "show Sticker1: active",
+                "show Bandage: active at (1.00, -3.00, 0.00) scale (1.00, 1.00, 1.00) | RenderTexturePainter painted 93 px", "show BandagePattern: active at (1.00, -3.00, 0.00) scale (1.00, 1.00, 1.00) | SpriteRenderer Pattern2 ", "show Sticker1: active",
                 "sound Sounds/LV1/squeezecream", "Scrape RGBA(0.000, 0.000, 0.000, 0.000)",
                 "sound Sounds/LV1/needle", "log Animation Done", "sound Vo/16", "SpriteRenderer Patch2",
                 "text Subtitle: Thank you, doctor!", "text Subtitle: I will follow the clues!",
