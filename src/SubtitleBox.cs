@@ -20,6 +20,8 @@ public class SubtitleBox : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        story.Skip();
+        // Before a story has started the box has none to skip.
+        if (story != null)
+            story.Skip();
     }
 }

@@ -18,5 +18,14 @@ namespace Tests
             Assert.DoesNotContain("Vo/84", h.Output);
             Assert.Equal(1, PlayerPrefs.GetInt("LvCompleteCount", 0));
         }
+
+        // Taps before the story has begun do nothing; the story then plays and ends as usual.
+        [Fact]
+        public void EarlyTapsLeaveTheStoryToPlay()
+        {
+            using var h = new Harness("FinishPage");
+            h.Play("wait 0.05\nclick SkipBtn\nclick Subtitle\nwait 10");
+            h.InOrder("sound Vo/81", "sound Vo/84", "log The End", "scene MapPage");
+        }
     }
 }

@@ -19,7 +19,8 @@ namespace Example
             var canvas = Canvas();
             var view = Obj<FinishGameViewController>("GameView");
             var story = view.story = Story<Level6Story>("Story", view.gameObject, Subtitle(canvas));
-            Button("SkipBtn", canvas, 7, 4, story.SkipAll);
+            Button("SkipBtn", story.gameObject, 7, 4, story.SkipAll);
+            story.gameObject.SetActive(false);
             Obj<FinishPageManager>("FinishPageManager");
         }
     }
