@@ -3,14 +3,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A progress bar with a percent label, driven by name: it follows the name given to showProgress
-/// (or, before that, any name) through the Messenger's progress events or direct calls.
+/// A progress bar with a percent label: it shows the progress of whichever tool reports it last,
+/// through the Messenger's progress events or direct calls.
 /// </summary>
 public class ProgressIndicator : MonoBehaviour
 {
     public Image bar;
     public Text label;
-    public string target;
 
     void Awake()
     {
@@ -28,7 +27,6 @@ public class ProgressIndicator : MonoBehaviour
 
     public void showProgress(string name)
     {
-        target = name;
         setProgress(name, 0);
     }
 
@@ -39,8 +37,6 @@ public class ProgressIndicator : MonoBehaviour
 
     public void setProgress(string name, float progress)
     {
-        if (!string.IsNullOrEmpty(target) && name != target)
-            return;
         progress = Math.Min(1f, progress);
         bar.gameObject.SetActive(true);
         bar.fillAmount = progress;

@@ -35,6 +35,18 @@ namespace Tests
             Assert.Equal(4, UnlockManager.instance.GetUnlockMapLevel());
         }
 
+        // The transfusion (tool 3) before the cotton (tool 2): the label then follows the cotton.
+        [Fact]
+        public void LabelFollowsEachToolThatReportsProgress()
+        {
+            using var h = Open();
+            var play = Harness.PlayFile("Level3");
+            int cotton = play.IndexOf("# 3."), transfusion = play.IndexOf("# 4."), paint = play.IndexOf("# 5.");
+            h.Play(play.Substring(0, cotton) + play.Substring(transfusion, paint - transfusion));
+            h.Play("click Tool2\nwait 1\ndrag Cotton Bottle\nwait 1\ndrag Cotton Stain 1\nwait 0.5\ndrag Cotton Stain 3\nwait 2");
+            h.InOrder("text Label: 100%", "sound Vo/amazing", "text Label: 30%", "text Label: 100%", "sound UI/tool_done");
+        }
+
         [Fact]
         public void BloodIsFoundOnlyWhileTheStickMoves()
         {

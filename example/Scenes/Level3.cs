@@ -126,7 +126,7 @@ namespace Example
             p.pattern = Sprite("Pattern", main);
             p.paintCanvasSpriteRender = Sprite("Paint", main);
             p.stickerContainer = Obj("StickersContainer", main).transform;
-            p.colorMat = new Material();
+            p.colorMat = p.colorBody.material = new Material();
             p.canvasPaint = Obj<RenderTexturePainter>("PaintCanvas", root);
             p.canvasPaint.gameObject.layer = LayerMask.NameToLayer("UI");
             Box(p.canvasPaint.gameObject, 4, 2);
