@@ -37,6 +37,21 @@ namespace Tests
             Assert.Equal(new Vector3(0, -3, 0), car.position);
         }
 
+        // Yes on the restart popup with a reward ad ready: after the ad the run goes on where it was.
+        [Fact]
+        public void RewardAdContinuesTheRun()
+        {
+            using var h = new Harness("CarGame");
+            var game = Object.FindObjectOfType<CarGameController>();
+            h.Play("wait 17");
+            Assert.Contains("popup RestartPopup opened", h.Output);
+            float driven = game.totalDriveTime;
+            PluginManager.SetRewardAdReadyForTest(true);
+            h.Play("click Yes\nwait 7");
+            Assert.Equal(2, h.Lines.Count(l => l.EndsWith("sound Sound/car_drive")));
+            Assert.True(game.totalDriveTime > driven + 1);
+        }
+
         [Fact]
         public void PausesAndFinishesAfterGameTime()
         {

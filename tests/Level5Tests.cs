@@ -35,7 +35,9 @@ namespace Tests
             using var h = new Harness("Level5");
             UnlockManager.instance.SetMapLevel(5);
             var tool = Object.FindObjectOfType<View>().tools[1];
-            h.Play("wait 11\nclick Tool2\nwait 0.5\ndrag Item1 ItemSlot1\ndrag Item2 ItemSlot2\nclick Close\nwait 3");
+            h.Play("wait 11\nclick Tool2\nwait 0.5\n" + string.Join("\n", Enumerable.Range(1, 4).Select(i => $"drag Item{i} ItemSlot{i}")) + "\nwait 1");
+            Assert.DoesNotContain("popup MakeSchedulePopup closed", h.Output);
+            h.Play("click Close\nwait 3");
             Assert.Contains("popup MakeSchedulePopup closed", h.Output);
             Assert.False(tool.Complete);
             Assert.DoesNotContain("tool_done", h.Output);

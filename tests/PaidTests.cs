@@ -10,13 +10,17 @@ namespace Tests
     // pen and sticker, Tool6 (Full_Level) and Tool7 (All_Content). Only a test's own call pays.
     public class PaidTests
     {
-        // Plays Level 1 through; while the bandage popup is open, asserts the locks
-        // (Tool7 always stays locked).
+        // Plays Level 1 through, tapping the sold ice bag first; while the bandage popup is open,
+        // asserts the locks (Tool7 always stays locked).
         static void PlayChecking(Harness h, bool locked)
         {
             var play = Harness.PlayFile("Level1");
-            int done = play.IndexOf("click DoneBtn");
-            h.Play(play.Substring(0, done));
+            int iceBag = play.IndexOf("click IceBag2"), done = play.IndexOf("click DoneBtn");
+            // A tap on the sold bag chooses it and shows its OK button only when paid.
+            h.Play(play.Substring(0, iceBag) + "click IceBag1\nshow IceBag1\nshow IceBagOK");
+            Assert.EndsWith(locked ? "Toggle off" : "Toggle on", h.Lines[^2]);
+            Assert.Contains(locked ? "IceBagOK: inactive" : "IceBagOK: active", h.Lines[^1]);
+            h.Play(play.Substring(iceBag, done - iceBag));
             var ui = Object.FindObjectOfType<GameUIController>();
             var icons = ui.SecondIcons.SelectMany(g => g.GetComponentsInChildren<ToolIconButton>(true))
                 .Concat(Object.FindObjectOfType<BandagePopupController>().GetComponentsInChildren<ToolIconButton>(true)).ToList();

@@ -60,8 +60,6 @@ public class PluginManager
     // Test hooks (not plug-in API).
     public static void SetAdRemovedForTest(bool removed) => adRemoved = removed;
     public static void SetRewardAdReadyForTest(bool ready) => rewardReady = ready;
-    public void ShowInterstitialForTest() => OnAdsShowHandler?.Invoke(AdType.Interstitial);
-    public void CloseInterstitialForTest() => OnAdsRemoveHandler?.Invoke(AdType.Interstitial);
 
     public class InternalSdk
     {
