@@ -14,23 +14,18 @@ public class ProgressIndicator : MonoBehaviour
     void Awake()
     {
         Messenger.AddEventListener<string>("event_show_progress_indicator", showProgress);
-        Messenger.AddEventListener<string>("event_reset_progress_indicator_progress", ResetProgress);
+        Messenger.AddEventListener<string>("event_reset_progress_indicator_progress", showProgress);
         Messenger.AddEventListener<string, float>("event_set_progress_indicator_progress", setProgress);
     }
 
     void OnDestroy()
     {
         Messenger.RemoveEventListener<string>("event_show_progress_indicator", showProgress);
-        Messenger.RemoveEventListener<string>("event_reset_progress_indicator_progress", ResetProgress);
+        Messenger.RemoveEventListener<string>("event_reset_progress_indicator_progress", showProgress);
         Messenger.RemoveEventListener<string, float>("event_set_progress_indicator_progress", setProgress);
     }
 
     public void showProgress(string name)
-    {
-        setProgress(name, 0);
-    }
-
-    void ResetProgress(string name)
     {
         setProgress(name, 0);
     }
