@@ -391,9 +391,9 @@ public class CarGameController : Director
         {
             return;
         }
-        // Random.Range with ints excludes the upper bound, so the last child in the pool is never
+        // Random.Range with ints excludes the upper bound, so count lets every child in the pool be
         // picked, and a pool of one always yields index 0.
-        Transform block = blockPool.GetChild(Random.Range(0, count - 1));
+        Transform block = blockPool.GetChild(Random.Range(0, count));
         // Integer Range gives x of -2, -1, 0 or 1 only.
         block.localPosition = new Vector3(Random.Range(-2, 2), 0, 0);
         // Reparenting to the scrolling background makes the block scroll with the road until
@@ -403,9 +403,10 @@ public class CarGameController : Director
 
     void RecycleAllRoadBlock()
     {
-        foreach (Transform child in scrollBg.transform)
+        // Walked from the last child back, since each block recycled leaves the road's children.
+        for (int i = scrollBg.transform.childCount - 1; i >= 0; i--)
         {
-            OnScrollBgChildReset(child);
+            OnScrollBgChildReset(scrollBg.transform.GetChild(i));
         }
     }
 

@@ -156,8 +156,11 @@ public class UnlockComputerPopupController : BasePopUp
 
     IEnumerator _ShowPasswdAnimation(int passwd)
     {
-        // A replay is skipped while the previous flash is still counting down.
-        if(_passwdAnimationCount == 0)
+        // A replay waits while the previous flash is still counting down, and is dropped if its
+        // code has been replaced meanwhile.
+        while (_passwdAnimationCount != 0)
+            yield return null;
+        if(passwd == _passwd)
         {
             // Zero-padded to six digits, so 42 flashes as 000042.
             string passwdString = passwd.ToString().PadLeft(6, '0');

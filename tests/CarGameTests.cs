@@ -52,6 +52,18 @@ namespace Tests
             Assert.True(game.totalDriveTime > driven + 1);
         }
 
+        // A block every second: several are on the road when one hits, and the restart takes them all back.
+        [Fact]
+        public void RestartTakesEveryBlockOffTheRoad()
+        {
+            using var h = new Harness("CarGame");
+            Object.FindObjectOfType<CarGameController>().createBlockInterval = 1f;
+            h.Play("wait 12");
+            Assert.Contains("popup RestartPopup opened", h.Output);
+            h.Play("click No\nwait 1");
+            Assert.Equal(6, GameObject.Find("BlockPool").transform.childCount);
+        }
+
         [Fact]
         public void PausesAndFinishesAfterGameTime()
         {

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -15,6 +17,16 @@ namespace Tests
             Assert.DoesNotContain("ERROR8", h.Output);
             Assert.DoesNotContain("show UnlockComputerPopup: active at (0.00, 0.00", h.Output);
             Assert.True(h.TimeOf("popup UnlockComputerPopup closed") - h.TimeOf("sound UI/shiny") >= 1f);
+        }
+
+        // A wrong code while the first one is still flashing: the new code flashes once that flash ends.
+        [Fact]
+        public void WrongCodeDuringTheFlashFlashesTheNewCode()
+        {
+            using var h = new Harness("UnlockComputerPopup").Play("wait 0.5\nclick Key1\nclick Go\nwait 5");
+            var codes = h.Lines.Where(l => Regex.IsMatch(l, @"log \d{6}$")).ToList();
+            Assert.Equal(2, codes.Count);
+            Assert.True(h.TimeOf(codes[1]) > h.TimeOf("text Display: ERROR"));
         }
 
         [Fact]

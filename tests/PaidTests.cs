@@ -10,8 +10,8 @@ namespace Tests
     // pen and sticker, Tool6 (Full_Level) and Tool7 (All_Content). Only a test's own call pays.
     public class PaidTests
     {
-        // Plays Level 1 through, tapping the sold ice bag first; while the bandage popup is open,
-        // asserts the locks (Tool7 always stays locked).
+        // Plays Level 1 through, tapping the sold ice bag first and the sold patch just before the
+        // other; while the bandage popup is open, asserts the locks (Tool7 always stays locked).
         static void PlayChecking(Harness h, bool locked)
         {
             var play = Harness.PlayFile("Level1");
@@ -31,7 +31,9 @@ namespace Tests
             Assert.Equal(7, tools.Length);
             foreach (var tool in tools)
                 Locked(tool.name == "Tool7" || tool.name == "Tool6" && locked, tool.isLocked, tool);
-            h.Play(play.Substring(done));
+            h.Play(play.Substring(done).Replace("click Patch2", "click Patch1\nclick Patch2"));
+            // The second choice comes during the first one's pop-in, and the patch still grows to full size.
+            Assert.Contains("show PatchDesign: active at (-0.50, -2.00, 0.00) scale (1.00, 1.00, 1.00) | SpriteRenderer Patch2", h.Output);
         }
 
         static void Locked(bool locked, bool flag, Component item)

@@ -371,9 +371,9 @@ namespace Level1
         {
             var tool = tools[4].GetComponent<CollisionTriggerTool>();
             var des = tool.currentCollider.transform.GetChild(0);
-            // Killing running tweens on the target first lets rapid choices restart the pop-in
-            // from zero instead of stacking scale tweens.
-            DOTween.Kill(des);
+            // Completing and killing running tweens on the target first lets rapid choices read
+            // the full scale and restart the pop-in from zero instead of stacking scale tweens.
+            DOTween.Kill(des, true);
             Vector3 des_s = des.localScale;
             des.transform.localScale = Vector3.zero;
             des.transform.DOScale(des_s, .5f);

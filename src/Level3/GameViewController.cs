@@ -217,7 +217,7 @@ namespace Level3
 					// returns it to its authored size.
 					Vector3 scale = tool3Testtube.localScale;
 					tool3Testtube.localScale = Vector3.zero;
-					tool3Testtube.DOScale (scale, 0.5f).SetEase (Ease.InBack);
+					tool3Testtube.DOScale (scale, 0.5f).SetEase (Ease.OutBack);
 					LevelPageManager.Instance.uiController.ShowHandTip (tool3Testtube.position, new Vector3 (0.5f, -2.3f), 3f);
 				});
 			});
