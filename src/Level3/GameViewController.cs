@@ -512,7 +512,7 @@ namespace Level3
 			CheckRoleAnimation (data);
 			// Direction 0 maps to false and any other value to true for the subtitle side; one
 			// entry is used per dialogue line.
-			bool dir = (int)_direction [0] == 0 ? false : true;
+			bool dir = _direction [0] == DD.LEFT ? false : true;
 			_direction.RemoveAt (0);
 			float time = AudioHelper.Instance.PlaySoundEffectWithText (data.filePath, data.text, dir, () => {
 			});

@@ -162,7 +162,7 @@ namespace Level3
 			SoundTimeLinePlayer.TimeLineData data = _datas [0];
 			_datas.RemoveAt (0);
 			CheckRoleAnimation (data);
-			bool dir = (int)_direction [0] == 0 ? false : true;
+			bool dir = _direction [0] == DD.LEFT ? false : true;
 			_direction.RemoveAt (0);
 			float time = AudioHelper.Instance.PlaySoundEffectWithText (data.filePath, data.text, dir, () => {
 				

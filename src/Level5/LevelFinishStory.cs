@@ -75,7 +75,7 @@ namespace Level5
             }
             CheckRoleAnimation(data);
             // A zero enum value means left and anything else means right.
-            bool dir = _direction[0] == 0 ? false : true;
+            bool dir = _direction[0] == DD.LEFT ? false : true;
             _direction.RemoveAt(0);
             float time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath, data.text, dir, () => { });
             yield return new WaitForSeconds(time + 0.5f);

@@ -64,7 +64,7 @@ namespace Level5
             
             // Same rule as the finish story: a zero direction value is left, any other value is
             // right.
-            bool dir = _direction[0] == 0 ? false : true;
+            bool dir = _direction[0] == DD.LEFT ? false : true;
             _direction.RemoveAt(0);
             int index = _totalDialogueCount - _datas.Count;
             float time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath, data.text, dir, () => { });
