@@ -347,7 +347,7 @@ namespace Level3
 		{
 			BlockLayer.Show ("BlockLayer2");  // 抱歉，贴两张贴纸期间不能拖动工具
 
-			UIToolCompleteCheck checkTool = tools [3] as UIToolCompleteCheck;
+			UIToolCompleteCheck checkTool = tools [3];
 
 			CollisionTriggerTool cTool = checkTool.GetComponent<CollisionTriggerTool> ();
 			cTool.GetComponent<DisplaySpriteFrames> ().displayIndex = 1;
