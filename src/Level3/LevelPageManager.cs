@@ -37,13 +37,13 @@ namespace Level3
 		{
 			ModuleManager.Instance.EnterModule ("xxx", !PluginManager.Instance.IsAdRemovedByIAP);
 
-			var methodName = MethodBase.GetCurrentMethod ().DeclaringType.Namespace;
-			Debug.Log ("currentLevelName: " + methodName);
+			var currentLevelName = MethodBase.GetCurrentMethod ().DeclaringType.Namespace;
+			Debug.Log ("currentLevelName: " + currentLevelName);
 
 			// The level number is the last character of the namespace, so Level3 gives 3; it
 			// assumes a single-digit suffix.
-			currentLevelIndex = int.Parse (methodName.Substring (methodName.Length - 1, 1));
-			ShowSceneLock (methodName, () => {
+			currentLevelIndex = int.Parse (currentLevelName.Substring (currentLevelName.Length - 1, 1));
+			ShowSceneLock (currentLevelName, () => {
 				StartGame ();
 			});
 		}
