@@ -30,11 +30,11 @@ public class FindBloodGame : MonoBehaviour
     
     private void Start()
     {
-        joystick.OnJoystickMovement += delegate(JoystickController arg1, Vector2 arg2)
+        joystick.OnJoystickMovement += delegate(JoystickController arg1, Vector2 direction)
         {
             // Joystick input is scaled by 4 into mask velocity; finding is enabled only while the
             // stick moves.
-            maskBody.velocity = arg2 * 4;
+            maskBody.velocity = direction * 4;
             bloodMask.isEnable = true;
             StopHint();
         };
@@ -44,16 +44,16 @@ public class FindBloodGame : MonoBehaviour
             bloodMask.isEnable = false;
         };
 
-        bloodMask.OnFindBlood += delegate(Transform arg1)
+        bloodMask.OnFindBlood += delegate(Transform blood)
         {
             LevelPageManager.Instance.PlayRandomSound();
             if (particle != null)
             {
-                particle.transform.position = arg1.position;
+                particle.transform.position = blood.position;
                 particle.Play();
             }
             AudioManager.Instance.PlaySoundEffect("UI/shiny",1);
-            arg1.DOScale(Vector3.zero, 0.7f).SetEase(Ease.InBack).OnComplete(()=>
+            blood.DOScale(Vector3.zero, 0.7f).SetEase(Ease.InBack).OnComplete(()=>
             {
                 // _findCount indexes the bottom slots, so bottom needs at least as many children
                 // as there are Blood objects.
