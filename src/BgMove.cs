@@ -36,8 +36,7 @@ public class BgMove : MonoBehaviour
     void Update()
     {
         if (_break) return;
-        var time = Time.deltaTime;
-        var offset = Vector3.down * time * speed;
+        var offset = Vector3.down * Time.deltaTime * speed;
         foreach (Transform item in transform)
         {
             item.Translate(offset);

@@ -11,8 +11,7 @@ public class BloodMask : MonoBehaviour
         // or the next call throws.
         if(collision.transform.name.Contains("Blood") && isEnable)
         {
-            var script = collision.transform.GetComponent<Blood>();
-            script.StopMove();
+            collision.transform.GetComponent<Blood>().StopMove();
             if(OnFindBlood != null)
             {
                 OnFindBlood(collision.transform);

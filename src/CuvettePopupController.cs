@@ -222,8 +222,7 @@ public class CuvettePopupController : BasePopUp {
 
     public void ChangeLid(GameObject go)
     {
-        var t = DisplayGameObjects.GetIndexInParent(go);
-        lid.displayIndex = t;
+        lid.displayIndex = DisplayGameObjects.GetIndexInParent(go);
     }
 
     public void ChangePenColor(GameObject go)

@@ -57,8 +57,7 @@ public class FindBloodGame : MonoBehaviour
             {
                 // _findCount indexes the bottom slots, so bottom needs at least as many children
                 // as there are Blood objects.
-                var trans = bottom.GetChild(_findCount++).GetChild(0);
-                trans.DOScale(Vector3.one, 0.5f);
+                bottom.GetChild(_findCount++).GetChild(0).DOScale(Vector3.one, 0.5f);
 
                 // The count still includes the found blood if it is only scaled to zero rather
                 // than removed or disabled, so done depends on BloodMask taking it out of the

@@ -145,8 +145,7 @@ public class ObtainEvidencePopupController : BasePopUp
            
         });
 
-        TweezerLogic script = arm.GetComponent<TweezerLogic>();
-       script.AddItem(image);
+        arm.GetComponent<TweezerLogic>().AddItem(image);
 
         // RemoveCurrentCollider is called a second time here with the same arguments.
         tool.RemoveCurrentCollider(() =>

@@ -93,9 +93,7 @@ namespace Level5
                 loveParticle.Play();
             }
 
-            var time = 0.1f;
-            
-            mainArmature.animator.CrossFade(animName,time);
+            mainArmature.animator.CrossFade(animName,0.1f);
 
             // timeLine is 1-based here; values outside the icon range keep the current head icon.
             var headIndex = (int)data.timeLine - 1;
